@@ -1,0 +1,48 @@
+using System.Net;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
+using System.Reflection;
+using Xunit;
+
+namespace getCpuUsage.Tests
+{
+    public class ProgramTests
+    {
+        static readonly NetworkInterface Loopback = NetworkInterface.GetAllNetworkInterfaces()
+            .First(n => n.NetworkInterfaceType == NetworkInterfaceType.Loopback);
+
+        static string[] RunMain(string mac)
+        {
+            var output = new StringWriter();
+            TextWriter old = Console.Out;
+            Console.SetOut(output);
+            try { Assembly.Load("getCpuUsage").EntryPoint.Invoke(null, new object[] { new[] { mac } }); }
+            finally { Console.SetOut(old); }
+            return output.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        [Fact]
+        public async Task PrintsUploadAndDownloadOfTheCardWithTheGivenMac()
+        {
+            using var receiver = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+            using var sender = new UdpClient();
+            bool done = false;
+            Task sending = Task.Run(() =>
+            {
+                while (!Volatile.Read(ref done)) sender.Send(new byte[1000], 1000, (IPEndPoint)receiver.Client.LocalEndPoint);
+            });
+            string[] lines = RunMain(Loopback.GetPhysicalAddress().ToString());
+            Volatile.Write(ref done, true);
+            await sending;
+            Assert.Equal(2, lines.Length);
+            Assert.All(lines, line => Assert.True(double.Parse(line) > 0));
+        }
+
+        [Fact]
+        public void AddressWithColonsMatchesNoCard()
+        {
+            string colons = string.Join(":", Loopback.GetPhysicalAddress().GetAddressBytes().Select(b => b.ToString("X2")));
+            Assert.Empty(RunMain(colons));
+        }
+    }
+}
