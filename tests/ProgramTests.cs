@@ -26,10 +26,12 @@ namespace getCpuUsage.Tests
         {
             using var receiver = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
             using var sender = new UdpClient();
+            var target = (IPEndPoint)receiver.Client.LocalEndPoint;
+            byte[] datagram = new byte[1000];
             bool done = false;
             Task sending = Task.Run(() =>
             {
-                while (!Volatile.Read(ref done)) sender.Send(new byte[1000], 1000, (IPEndPoint)receiver.Client.LocalEndPoint);
+                while (!Volatile.Read(ref done)) sender.Send(datagram, datagram.Length, target);
             });
             string[] lines = RunMain(Loopback.GetPhysicalAddress().ToString());
             Volatile.Write(ref done, true);
