@@ -31,6 +31,12 @@ namespace getCpuUsage
         }
         static void Main(string[] args)
         {
+            if (args.Length == 0)
+            {
+                Console.Error.WriteLine("Usage: getCpuUsage <MAC>");
+                Environment.ExitCode = 1;
+                return;
+            }
             string searchMac = args[0].Trim();
             if (!NetworkInterface.GetIsNetworkAvailable())
             {
