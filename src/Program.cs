@@ -18,14 +18,14 @@ namespace getCpuUsage
             // Stop before the end reads so the elapsed time covers only the sleep plus the start
             // reads.
             stopWatch.Stop();
-            long bytesSentEnd = networkCard.GetIPStatistics().BytesSent - bytesSentStart;
-            long bytesReceivedEnd = networkCard.GetIPStatistics().BytesReceived - bytesReceivedStart;
+            long bytesSent = networkCard.GetIPStatistics().BytesSent - bytesSentStart;
+            long bytesReceived = networkCard.GetIPStatistics().BytesReceived - bytesReceivedStart;
 
             // Bytes become megabits (x8, /1e6) and are divided by the measured seconds rather than
             // a fixed 1, since Sleep can overrun. Example: 1,250,000 bytes over 1000 ms gives 10.0
             // Mbps.
-            double uploadSpeed = (((bytesSentEnd * 8.0 / 1000.0 / 1000.0) / (stopWatch.ElapsedMilliseconds / 1000.0)));
-            double downloadSpeed = (((bytesReceivedEnd * 8.0 / 1000.0 / 1000.0) / (stopWatch.ElapsedMilliseconds / 1000.0)));
+            double uploadSpeed = (((bytesSent * 8.0 / 1000.0 / 1000.0) / (stopWatch.ElapsedMilliseconds / 1000.0)));
+            double downloadSpeed = (((bytesReceived * 8.0 / 1000.0 / 1000.0) / (stopWatch.ElapsedMilliseconds / 1000.0)));
             Tuple<double, double> speeds = Tuple.Create(uploadSpeed, downloadSpeed);
             return speeds;
         }
