@@ -26,8 +26,7 @@ namespace getCpuUsage
             // Mbps.
             double uploadSpeed = (((bytesSent * 8.0 / 1000.0 / 1000.0) / (stopWatch.ElapsedMilliseconds / 1000.0)));
             double downloadSpeed = (((bytesReceived * 8.0 / 1000.0 / 1000.0) / (stopWatch.ElapsedMilliseconds / 1000.0)));
-            Tuple<double, double> speeds = Tuple.Create(uploadSpeed, downloadSpeed);
-            return speeds;
+            return Tuple.Create(uploadSpeed, downloadSpeed);
         }
         static void Main(string[] args)
         {
