@@ -24,8 +24,8 @@ namespace getCpuUsage
             // Bytes become megabits (x8, /1e6) and are divided by the measured seconds rather than
             // a fixed 1, since Sleep can overrun. Example: 1,250,000 bytes over 1000 ms gives 10.0
             // Mbps.
-            double uploadSpeed = (((bytesSent * 8.0 / 1000.0 / 1000.0) / (stopWatch.ElapsedMilliseconds / 1000.0)));
-            double downloadSpeed = (((bytesReceived * 8.0 / 1000.0 / 1000.0) / (stopWatch.ElapsedMilliseconds / 1000.0)));
+            double uploadSpeed = (bytesSent * 8.0 / 1000.0 / 1000.0) / (stopWatch.ElapsedMilliseconds / 1000.0);
+            double downloadSpeed = (bytesReceived * 8.0 / 1000.0 / 1000.0) / (stopWatch.ElapsedMilliseconds / 1000.0);
             return Tuple.Create(uploadSpeed, downloadSpeed);
         }
         static void Main(string[] args)
